@@ -44,7 +44,7 @@ namespace WelviNex.Tests
             for (int i = 0; i < 120 && !log.EndsWith("Hotovo.") && !installer.HasExited; i++)
             {
                 Thread.Sleep(500);
-                window = Run("xdotool", "search --name \"ZenvovexPrinter Install\"");
+                window = Run("xdotool", "search --onlyvisible --name \"ZenvovexPrinter Install\"");
                 if (window.Length == 0) continue;
                 Click(window, 513, 408);
                 log = Run("xclip", "-o -selection clipboard");
