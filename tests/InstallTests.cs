@@ -88,6 +88,7 @@ namespace WelviNex.Tests
             Assert.Equal("2", File.ReadAllText(Path.Combine(work, InstallFolder, "docs/readme.txt")));
             Assert.Contains(">kept</value>", File.ReadAllText(RunValues));
             Assert.True(File.Exists(Path.Combine(work, "ZenvovexPrinter.ran")));
+            File.Delete(RunValues);
         }
 
         [Fact]
