@@ -37,15 +37,19 @@ namespace WelviNex.Tests
             Run("xdotool", "mousemove --window " + window + " " + x * int.Parse(size[0]) / 800 + " " + y * int.Parse(size[1]) / 450 + " click 1");
         }
 
-        // Waits for the window, clicks "Výpis do schránky" until the clipboard holds the finished log, then clicks OK.
+        // Waits for the window to be shown (its title gets the exe's date stamp), then, from the next round on, clicks
+        // "Výpis do schránky" until the clipboard holds the finished log, then clicks OK.
         static string CopyLogAndPressOk(Process installer)
         {
             string window = "", log = "";
             for (int i = 0; i < 120 && !log.EndsWith("Hotovo.") && !installer.HasExited; i++)
             {
                 Thread.Sleep(500);
-                window = Run("xdotool", "search --onlyvisible --name \"ZenvovexPrinter Install\"");
-                if (window.Length == 0) continue;
+                if (window.Length == 0)
+                {
+                    window = Run("xdotool", "search --onlyvisible --name \"ZenvovexPrinter Install [0-9]\"");
+                    continue;
+                }
                 Click(window, 513, 408);
                 log = Run("xclip", "-o -selection clipboard");
             }
