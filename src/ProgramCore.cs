@@ -28,7 +28,7 @@ namespace WelviNex
 
         public void Start()
         {
-            isDebugMode = true;
+            isDebugMode = System.Diagnostics.Debugger.IsAttached;
             updater = new UpdaterService();
         }
 

@@ -17,9 +17,9 @@ namespace WelviNex.Tests
         static readonly string RunValues = Environment.GetEnvironmentVariable("HOME") + "/.mono/registry/CurrentUser/software/microsoft/windows/currentversion/run/values.xml";
         readonly string work = Path.Combine(Path.GetTempPath(), "welvinex-" + Guid.NewGuid().ToString("N"));
 
-        static Process Start(string work, bool redirect = false)
+        static Process Start(string work)
         {
-            return Process.Start(new ProcessStartInfo("bash", "\"" + Root + "/stubs/start.sh\" \"" + work + "\"") { UseShellExecute = false, RedirectStandardError = redirect });
+            return Process.Start(new ProcessStartInfo("bash", "\"" + Root + "/stubs/start.sh\" \"" + work + "\"") { UseShellExecute = false });
         }
 
         static string Run(string file, string arguments)
@@ -38,11 +38,11 @@ namespace WelviNex.Tests
         }
 
         // Waits for the window to be shown (its title gets the exe's date stamp), then, from the next round on, clicks
-        // "Výpis do schránky" until the clipboard holds the finished log, then clicks OK.
-        static string CopyLogAndPressOk(Process installer)
+        // "Výpis do schránky" until the clipboard holds the log up to its last line, then clicks OK.
+        static string CopyLogAndPressOk(Process installer, string lastLine = "Hotovo.")
         {
             string window = "", log = "";
-            for (int i = 0; i < 120 && !log.EndsWith("Hotovo.") && !installer.HasExited; i++)
+            for (int i = 0; i < 120 && !log.EndsWith(lastLine) && !installer.HasExited; i++)
             {
                 Thread.Sleep(500);
                 if (window.Length == 0)
@@ -96,18 +96,16 @@ namespace WelviNex.Tests
         }
 
         [Fact]
-        public void FailedDownloadStopsTheInstallBeforeUnpacking()
+        public void FailedDownloadIsLoggedAndStopsTheInstallBeforeUnpacking()
         {
             Directory.CreateDirectory(work);
             File.WriteAllText(Path.Combine(work, "config.txt"), "file://" + work + "/missing.zip");
             File.Delete(RunValues);
 
-            Process installer = Start(work, true);
+            string log = CopyLogAndPressOk(Start(work), "Nepodařilo se stáhnout zip s nejnovější verzí.");
 
-            Assert.True(installer.WaitForExit(60000));
-            string error = installer.StandardError.ReadToEnd();
-            Assert.NotEqual(0, installer.ExitCode);
-            Assert.Contains("System.Net.WebException", error);
+            Assert.StartsWith("Instalace ZenvovexPrinter\nStahování nejnovější verze\nChyba\nSystem.Net.WebException", log);
+            Assert.EndsWith("\nNepodařilo se stáhnout zip s nejnovější verzí.", log);
             Assert.False(File.Exists(Path.Combine(work, InstallFolder, "ZenvovexPrinter.exe")));
             Assert.False(File.Exists(RunValues));
         }

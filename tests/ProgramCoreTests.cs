@@ -28,7 +28,7 @@ namespace WelviNex.Tests
         }
 
         [Fact]
-        public void LogColoursErrorsAndTheFinishAndHandleExceptionLogsAndRethrows()
+        public void LogColoursErrorsAndTheFinishAndHandleExceptionLogsWithoutRethrowing()
         {
             using (frmFastControl frm = new frmFastControl())
             {
@@ -45,7 +45,7 @@ namespace WelviNex.Tests
                 Assert.Equal(Color.LightGreen, frm.txtLog.BackColor);
 
                 InvalidOperationException ex = new InvalidOperationException("selhalo");
-                Assert.Same(ex, Assert.Throws<InvalidOperationException>(() => core.HandleException(ex)));
+                core.HandleException(ex);
                 Assert.Contains("Chyba" + Environment.NewLine + "System.InvalidOperationException: selhalo", frm.txtLog.Text);
             }
         }
