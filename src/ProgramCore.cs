@@ -68,7 +68,7 @@ namespace WelviNex
             FileInfo exeInfo = new FileInfo(Application.ExecutablePath);
             DateTime now = DateTime.Now;
             TimeSpan utcOffset = now - now.ToUniversalTime();
-            return (exeInfo.LastWriteTimeUtc + utcOffset).ToString("yyyy.MM.dd-hh:mm");
+            return (exeInfo.LastWriteTimeUtc + utcOffset).ToString("yyyy.MM.dd-HH:mm");
         }
     }
 }
