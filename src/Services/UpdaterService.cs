@@ -151,10 +151,12 @@ namespace WelviNex.Services
         {
             try
             {
-                RegistryKey autoRun = Registry.CurrentUser.OpenSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run", true);
-                if (autoRun.GetValue(ZenvovexPrinterExeName) == null)
+                using (RegistryKey autoRun = Registry.CurrentUser.OpenSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run", true))
                 {
-                    autoRun.SetValue(ZenvovexPrinterExeName, ZenvovexPrinterExeFullPath);
+                    if (autoRun.GetValue(ZenvovexPrinterExeName) == null)
+                    {
+                        autoRun.SetValue(ZenvovexPrinterExeName, ZenvovexPrinterExeFullPath);
+                    }
                 }
             }
             catch (Exception ex)
@@ -208,10 +210,12 @@ namespace WelviNex.Services
         {
             try
             {
-                RegistryKey installed_versions = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Microsoft\\NET Framework Setup\\NDP");
-                string[] version_names = installed_versions.GetSubKeyNames();
-                double lastest_dotnet_version = Convert.ToDouble(version_names[version_names.Length - 1].Remove(0, 1), CultureInfo.InvariantCulture);
-                if (lastest_dotnet_version >= 4) return true;
+                using (RegistryKey installed_versions = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Microsoft\\NET Framework Setup\\NDP"))
+                {
+                    string[] version_names = installed_versions.GetSubKeyNames();
+                    double lastest_dotnet_version = Convert.ToDouble(version_names[version_names.Length - 1].Remove(0, 1), CultureInfo.InvariantCulture);
+                    if (lastest_dotnet_version >= 4) return true;
+                }
             }
             catch (Exception ex)
             {
