@@ -180,6 +180,7 @@ namespace WelviNex.Services
                 foreach (Process p in processes)
                 {
                     p.Kill();
+                    p.WaitForExit();
                 }
             }
             catch (Exception ex)
