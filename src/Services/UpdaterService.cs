@@ -16,7 +16,7 @@ namespace WelviNex.Services
         public const string ZenvovexPrinterBaseFolder = @"C:\Program Files (x86)\ZenvovexPrinter\";
         public const string ZenvovexPrinterUpdateTempFolder = @"C:\Program Files (x86)\ZenvovexPrinter\temp\";
 
-        public const string ZenvovexPrinteInstallerName = "ZenvovexPrinter Install";
+        public const string ZenvovexPrinterInstallerName = "ZenvovexPrinter Install";
         public const string ZenvovexPrinterInstallerExeName = "WelviNex";
         public const string ZenvovexPrinterExeName = "ZenvovexPrinter";
         public string ZenvovexPrinterInstallerExeFullPath = @"C:\Program Files (x86)\ZenvovexPrinter\WelviNex.exe";
@@ -214,8 +214,8 @@ namespace WelviNex.Services
                 using (RegistryKey installed_versions = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Microsoft\\NET Framework Setup\\NDP"))
                 {
                     string[] version_names = installed_versions.GetSubKeyNames();
-                    double lastest_dotnet_version = Convert.ToDouble(version_names[version_names.Length - 1].Remove(0, 1), CultureInfo.InvariantCulture);
-                    if (lastest_dotnet_version >= 4) return true;
+                    double latest_dotnet_version = Convert.ToDouble(version_names[version_names.Length - 1].Remove(0, 1), CultureInfo.InvariantCulture);
+                    if (latest_dotnet_version >= 4) return true;
                 }
             }
             catch (Exception ex)
