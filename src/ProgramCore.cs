@@ -1,5 +1,4 @@
 using System;
-using System.ComponentModel.Design;
 using System.IO;
 using System.Windows.Forms;
 
@@ -37,7 +36,7 @@ namespace WelviNex
             this.frm = frm;
             this.frm.btnPrimary.Enabled = true;
             this.frm.btnPrimary.Focus();
-            this.frm.Text = "ZenvovexPrinter Install " + GetApplicationExeDateStamp();
+            this.frm.Text = UpdaterService.ZenvovexPrinterInstallerName + " " + GetApplicationExeDateStamp();
             Application.DoEvents();
             updater.Install();
         }
